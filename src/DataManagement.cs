@@ -70,7 +70,7 @@ public class DataManagement : MonoBehaviour
     {
         get
         {
-            return 99;
+            return PlayerPrefs.GetInt("UnlockLevel");
         }
 
         set

@@ -181,7 +181,7 @@ public class GameEndingCutSceneController : MonoBehaviour
         float timecount = 0;
         // Unscaled time is used. The first character appears after 0.1 s, and each next one about
         // 0.03 s later, at most one per frame.
-        while (count < text_str.Length - 1)
+        while (count < text_str.Length)
         {
             timecount += Time.unscaledDeltaTime * 1.0f;
             if (timecount > 0.1f)

@@ -153,7 +153,7 @@ public class GameManagement : MonoBehaviour
     /// Both heroes' positions are stored together, so a revival restores them as a pair. Only one
     /// flag is shown at a time.
     /// </summary>
-    public void SavePoint(Character charater)
+    public void SavePoint(Character character)
     {
         if (flagSavePoints != null)
         {

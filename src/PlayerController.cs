@@ -123,9 +123,9 @@ public class PlayerController : MonoBehaviour
 		// and Dead affect every body on this layer, not only this one.
 		Physics2D.IgnoreLayerCollision(gameObject.layer, LayerMask.NameToLayer("Pushable"), false);
 
-		//Find the tagged character object
+		//Find the other character
 		GameObject mirror = character == Character.WaterGirl	? 
-			GameObject.FindGameObjectWithTag("WaterGirl") : GameObject.FindGameObjectWithTag("FireBoy");
+			GameObject.FindGameObjectWithTag("FireBoy") : GameObject.FindGameObjectWithTag("WaterGirl");
 
 		//Face towards it
 		if(mirror.transform.position.x > transform.position.x) Flip();
