@@ -15,7 +15,7 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
     }
 
-    public enum KeyCode { None, Escape, Q }
+    public enum KeyCode { Escape, Q }
 
     public static class Input
     {

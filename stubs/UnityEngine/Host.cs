@@ -363,6 +363,5 @@ namespace UnityEngine
         internal bool done;
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public bool isDone => done;
     }
 }

@@ -116,8 +116,6 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localScale { get; set; } = Vector3.one;
         public Vector3 localEulerAngles { get; set; }
-        public Vector3 localPosition { get => local; set => local = value; }
-        public int childCount => children.Count;
 
         public Vector3 position
         {
