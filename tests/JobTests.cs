@@ -51,7 +51,7 @@ public class JobTests
                         stream.Write(answer);
                     }
             }
-            catch (SocketException) { }
+            catch (Exception) { }
         }) { IsBackground = true }.Start();
         HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
         return listener;
@@ -436,7 +436,7 @@ public class JobTests
         Host.Start("Splash");
         NotificationManager.Scheduled.Add((TimeSpan.Zero, "old", "old"));
         NotificationManager.Displayed.Add((TimeSpan.Zero, "old", "old"));
-        Host.Step();
+        Assert.True(Host.RunUntil(() => Scene == "Home"));
         Assert.Empty(NotificationManager.Scheduled);
         Assert.Empty(NotificationManager.Displayed);
         Host.Pause(true);
