@@ -63,7 +63,7 @@ public class RemoteConfigController : MonoBehaviour
         defaults.Add("quit_ads", _QuitAds);
         defaults.Add("reward_ads", _RewardAds);
         defaults.Add("ads_level", _LevelAds);
-        defaults.Add("revive_time", 2);
+        defaults.Add("revive_time", _ReviveTime);
         defaults.Add("default_ads", "admob");
 
         FirebaseRemoteConfig.SetDefaults(defaults);

@@ -27,10 +27,11 @@ public class JobTests
         Host.Start("Splash");
         PlayerPrefs.SetInt("ads_time", 4);
         PlayerPrefs.SetString("internet_require", "True");
+        PlayerPrefs.SetInt("revive_time", 5);
         Assert.True(Host.RunUntil(() => Scene == "Home"));
         var config = RemoteConfigController.GetInstance();
-        Assert.Equal((4, 3, true, false, 8, 2), (config._AdsTime, config._AdsTimeWin, config._InternetRequire, config._StartAds, config._LevelAds, config._ReviveTime));
-        Assert.Equal((4, 8, "True", "False"), (PlayerPrefs.GetInt("ads_time"), PlayerPrefs.GetInt("ads_level"), PlayerPrefs.GetString("internet_require"), PlayerPrefs.GetString("quit_ads")));
+        Assert.Equal((4, 3, true, false, 8, 5), (config._AdsTime, config._AdsTimeWin, config._InternetRequire, config._StartAds, config._LevelAds, config._ReviveTime));
+        Assert.Equal((4, 8, 5, "True", "False"), (PlayerPrefs.GetInt("ads_time"), PlayerPrefs.GetInt("ads_level"), PlayerPrefs.GetInt("revive_time"), PlayerPrefs.GetString("internet_require"), PlayerPrefs.GetString("quit_ads")));
     }
 
     /// <summary>A listener on 127.0.0.1 that answers every request, set as HttpClient's proxy.</summary>
@@ -86,6 +87,7 @@ public class JobTests
         Launch();
         var (audio, data, navigation, config) = (AudioManagement.instance, DataManagement.instance, SceneNavigation.instance, RemoteConfigController.GetInstance());
         var overlay = Get<Image>(navigation, "overlayImage");
+        Assert.Equal(0, overlay.color.a);
         navigation.LoadScene("Menu");
         Host.Run(0.3f);
         Assert.Equal("Home", Scene);
