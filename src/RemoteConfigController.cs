@@ -1,3 +1,4 @@
+using Firebase.Extensions;
 using Firebase.RemoteConfig;
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,7 +31,7 @@ public class RemoteConfigController : MonoBehaviour
         instance = this;
         // Without Firebase, only the stored or built-in values are used and the Splash scene never
         // moves on from here.
-        Firebase.FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task =>
+        Firebase.FirebaseApp.CheckAndFixDependenciesAsync().ContinueWithOnMainThread(task =>
         {
             var dependencyStatus = task.Result;
             if (dependencyStatus == Firebase.DependencyStatus.Available)
@@ -79,7 +80,7 @@ public class RemoteConfigController : MonoBehaviour
         // A zero cache expiration asks for fresh values on every fetch.
         var fetchTask = FirebaseRemoteConfig.FetchAsync(new System.TimeSpan(0));
 
-        fetchTask.ContinueWith(task =>
+        fetchTask.ContinueWithOnMainThread(task =>
         {
             if (task.IsCanceled || task.IsFaulted)
             {

@@ -16,6 +16,19 @@ namespace Firebase
     }
 }
 
+namespace Firebase.Extensions
+{
+    public static class TaskExtension
+    {
+        // The continuation runs on the engine's main thread, after the Update of a later frame.
+        public static Task ContinueWithOnMainThread(this Task task, Action<Task> continuation) =>
+            task.ContinueWith(t => UnityEngine.Host.posted.Enqueue(() => continuation(t)));
+
+        public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation) =>
+            task.ContinueWith(t => UnityEngine.Host.posted.Enqueue(() => continuation(t)));
+    }
+}
+
 namespace Firebase.RemoteConfig
 {
     public class ConfigSettings

@@ -38,18 +38,20 @@ namespace UnityEngine
         }
     }
 
-    // Kept in memory; safe from any thread.
+    // Kept in memory; for the main thread only.
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
         static T Get<T>(string key, T defaultValue)
         {
+            Host.MainThreadOnly("PlayerPrefs");
             lock (values) return values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
         }
 
         static void Set(string key, object value)
         {
+            Host.MainThreadOnly("PlayerPrefs");
             lock (values) values[key] = value;
         }
 

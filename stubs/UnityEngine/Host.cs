@@ -2,6 +2,7 @@
 // the app's life, and reading back what the game showed or played).
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -18,6 +19,8 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
         internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        internal static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
+        static Thread mainThread;
         internal static bool filling;
         internal static int frame;
         internal static float realtime, fixedTime;
@@ -33,6 +36,8 @@ namespace UnityEngine
         /// <summary>A new app: everything destroyed, preferences and services cleared, then the first scene loaded.</summary>
         public static void Start(string scene)
         {
+            mainThread = Thread.CurrentThread;
+            posted.Clear();
             foreach (var go in objects.ToArray()) DestroyNow(go);
             objects.Clear();
             destroyQueue.Clear();
@@ -79,6 +84,7 @@ namespace UnityEngine
             Time.time += scaled;
             Broadcast("Start");
             Broadcast("Update");
+            while (posted.TryDequeue(out var action)) action();
             foreach (var invoke in invokes.Where(i => i.due <= Time.time).ToArray())
             {
                 invokes.Remove(invoke);
@@ -131,6 +137,13 @@ namespace UnityEngine
 
         public static void AddTrack(Timeline.TimelineAsset timeline, params double[] clipStarts) =>
             timeline.tracks.Add(new Timeline.TrackAsset { clips = clipStarts.Select(s => new Timeline.TimelineClip { start = s }).ToList() });
+
+        // Unity's rule for most of its calls: another thread is refused.
+        internal static void MainThreadOnly(string call)
+        {
+            if (mainThread != null && Thread.CurrentThread != mainThread)
+                throw new UnityException(call + " can only be called from the main thread.");
+        }
 
         internal static void RequestScene(string name)
         {
@@ -308,6 +321,11 @@ namespace UnityEngine
             }
             foreach (var behaviour in waking) behaviour.Wake();
         }
+    }
+
+    public class UnityException : Exception
+    {
+        public UnityException(string message) : base(message) { }
     }
 
     public class YieldInstruction { }

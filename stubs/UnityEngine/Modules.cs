@@ -35,10 +35,18 @@ namespace UnityEngine.SceneManagement
 
         internal static void Loaded(Scene scene) => sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
 
-        public static Scene GetActiveScene() => new Scene { name = Host.activeScene };
+        public static Scene GetActiveScene()
+        {
+            Host.MainThreadOnly("GetActiveScene");
+            return new Scene { name = Host.activeScene };
+        }
 
-        // Carried out at the end of the frame, also when asked from another thread.
-        public static void LoadScene(string sceneName) => Host.RequestScene(sceneName);
+        // Carried out at the end of the frame.
+        public static void LoadScene(string sceneName)
+        {
+            Host.MainThreadOnly("LoadScene");
+            Host.RequestScene(sceneName);
+        }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
