@@ -250,7 +250,7 @@ public class PlayerController : MonoBehaviour
 		transform.Translate(horizontal * movementSpeed * Vector3.right * Time.deltaTime);
 
 		//Move with an object when control again 
-		if (onCarry) carryObjectTranform.position = transform.position + crushOffset;
+		if (onCarry && carryObjectTranform != null) carryObjectTranform.position = transform.position + crushOffset;
 
 		//Face the moving direction
 		if (horizontal > 0f && !facingRight || horizontal < 0f && facingRight) Flip();

@@ -119,6 +119,17 @@ public class RuleTests
         }
         Assert.Equal(new Vector3(3, 1.5f), water.position);
 
+        // In the air under the partner nothing is attached; the hero still moves and turns.
+        var player = fire.GetComponent<PlayerController>();
+        var turned = !Get<bool>(player, "facingRight");
+        Put(fire.gameObject, -6, 5, 0);
+        Put(water.gameObject, -6, 6);
+        game.Horizontal(turned ? 1 : -1);
+        Host.Step();
+        Assert.Equal(turned, Get<bool>(player, "facingRight"));
+        game.Horizontal(0);
+        Put(fire.gameObject, -6, 0.5f);
+
         Put(water.gameObject, -6, 1.5f);
         game.Horizontal(1);
         Host.Run(0.5f);
