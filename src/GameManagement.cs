@@ -68,6 +68,7 @@ public class GameManagement : MonoBehaviour
     private Action skipEvent;
     private Action reviveEvent;
     private GameObject flagSavePoints;
+    private Coroutine guideCountdown;
     public Character GET_currentCharaterFocus { get => character; }
     public int GET_currentLevel { get => currentLevel; } 
     public static GameManagement instance = null;
@@ -433,7 +434,7 @@ public class GameManagement : MonoBehaviour
     {
         blackOverlay.SetActive(true);
         guideButton.SetActive(true);
-        StartCoroutine(GuideCountdown());
+        guideCountdown = StartCoroutine(GuideCountdown());
     }
 
     private IEnumerator GuideCountdown()
@@ -545,6 +546,8 @@ public class GameManagement : MonoBehaviour
 
     public void GuideButtonClick()
     {
+        // Stops the guide countdown, so its timeout can't also fire.
+        StopCoroutine(guideCountdown);
         var box = FindObjectOfType<GuideBoxController>();
         // The guide reward runs only when an ad is ready. The box is hidden either way.
         if (MyAdvertisement.instance.IsReady())

@@ -112,7 +112,9 @@ public class SleepyMonster : MonoBehaviour
         // OnEnable registers SLEEP again.
         UnRegistState(currentState);
         // If the object is disabled within 0.4 s of enabling, OnChangeEnvironmentEvent is still
-        // null here because the delayed registration has not run yet.
+        // null here because the delayed registration has not run yet; it is cancelled so it
+        // can't register later.
+        CancelInvoke("SpriteMeshRenderCatcherComponent");
         EventGameHandleExtension.UnRegistListener(EventID.CHANGE_ENVIRONMENT, OnChangeEnvironmentEvent);
     }
 

@@ -195,7 +195,11 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Host.invokes.Add((this, methodName, Time.time + time));
 
+        public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
+
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
+
+        public void StopCoroutine(Coroutine routine) => routine.End();
 
         public void StopAllCoroutines() => Host.StopCoroutines(this);
 
