@@ -53,20 +53,20 @@ namespace Firebase.RemoteConfig
 
         public static void SetDefaults(IDictionary<string, object> defaults)
         {
-            lock (active) FirebaseRemoteConfig.defaults = new Dictionary<string, object>(defaults);
+            FirebaseRemoteConfig.defaults = new Dictionary<string, object>(defaults);
         }
 
         public static Task FetchAsync(TimeSpan cacheExpiration) => Task.CompletedTask;
 
         public static bool ActivateFetched()
         {
-            lock (active) active = new Dictionary<string, object>(defaults);
+            active = new Dictionary<string, object>(defaults);
             return true;
         }
 
         public static ConfigValue GetValue(string key)
         {
-            lock (active) return new ConfigValue(active.TryGetValue(key, out var v) ? v : null);
+            return new ConfigValue(active.TryGetValue(key, out var v) ? v : null);
         }
     }
 }

@@ -46,13 +46,13 @@ namespace UnityEngine
         static T Get<T>(string key, T defaultValue)
         {
             Host.MainThreadOnly("PlayerPrefs");
-            lock (values) return values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
+            return values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
         }
 
         static void Set(string key, object value)
         {
             Host.MainThreadOnly("PlayerPrefs");
-            lock (values) values[key] = value;
+            values[key] = value;
         }
 
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
@@ -62,12 +62,12 @@ namespace UnityEngine
 
         public static bool HasKey(string key)
         {
-            lock (values) return values.ContainsKey(key);
+            return values.ContainsKey(key);
         }
 
         public static void DeleteAll()
         {
-            lock (values) values.Clear();
+            values.Clear();
         }
 
         public static void Save() { }

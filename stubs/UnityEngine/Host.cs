@@ -145,10 +145,7 @@ namespace UnityEngine
                 throw new UnityException(call + " can only be called from the main thread.");
         }
 
-        internal static void RequestScene(string name)
-        {
-            lock (objects) pendingScene = name;
-        }
+        internal static void RequestScene(string name) => pendingScene = name;
 
         static void SendAll(string message, object value = null)
         {
@@ -271,12 +268,8 @@ namespace UnityEngine
                 load.progress = 1;
                 load.done = true;
             }
-            string next;
-            lock (objects)
-            {
-                next = pendingScene;
-                pendingScene = null;
-            }
+            string next = pendingScene;
+            pendingScene = null;
             if (next != null) Load(next);
         }
 
