@@ -183,13 +183,12 @@ public class GameEndingCutSceneController : MonoBehaviour
         // 0.03 s later, at most one per frame.
         while (count < text_str.Length)
         {
-            timecount += Time.unscaledDeltaTime * 1.0f;
+            timecount += Time.unscaledDeltaTime;
             if (timecount > 0.1f)
             {
                 timecount -= 0.03f;
                 count++;
-                var s = text_str.Substring(0, count);
-                msgEndingGame.text = s;
+                msgEndingGame.text = text_str.Substring(0, count);
             }
             yield return null;
         }

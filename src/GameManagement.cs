@@ -199,12 +199,12 @@ public class GameManagement : MonoBehaviour
         // The active hero's layer becomes opaque and uses the "Outside" sorting layer. The other
         // hero's layer uses disableAlpha and "Inside".
         character = character == Character.WaterGirl ? Character.FireBoy : Character.WaterGirl;
-        fireBackground.SetActive(character == Character.FireBoy ? true : false);
-        waterBackground.SetActive(character == Character.WaterGirl ? true : false);
+        fireBackground.SetActive(character == Character.FireBoy);
+        waterBackground.SetActive(character == Character.WaterGirl);
         ChangeEnvironment(fireBoyTilemap, fireBoyTilemapRenderer, fireBoySpriteRenderer, character == Character.FireBoy ? enableAlpha : disableAlpha, character == Character.FireBoy ? "Outside" : "Inside");
         ChangeEnvironment(waterGirlTilemap, waterGirlTilemapRenderer, waterGirlSpriteRenderer, character == Character.WaterGirl ? enableAlpha : disableAlpha, character == Character.WaterGirl ? "Outside" : "Inside");
-        fireBoyController.SwitchController(character == Character.FireBoy ? true : false);
-        waterGirlController.SwitchController(character == Character.WaterGirl ? true : false);
+        fireBoyController.SwitchController(character == Character.FireBoy);
+        waterGirlController.SwitchController(character == Character.WaterGirl);
         this.PostEvent(EventID.CHANGE_ENVIRONMENT);
     }
 

@@ -329,10 +329,8 @@ public class PlayerController : MonoBehaviour
 
 			// Detection used carryMask, but the object taken here must be on pushMask. With no
 			// such hit, nothing is attached and the next Update tries again.
-			GameObject objectGameObject = rayCast.collider.gameObject;
-
 			//Object to lift transform
-			carryObjectTranform = objectGameObject.transform;
+			carryObjectTranform = rayCast.collider.transform;
 
 			//Set object as pareant
 			carryObjectTranform.parent = gameObject.transform;
@@ -517,7 +515,7 @@ public class PlayerController : MonoBehaviour
 		{
             Heart heart = collider.GetComponent<Heart>();
 
-            if (heart != null && collider.GetComponent<Heart>().character == character)
+            if (heart != null && heart.character == character)
             {
                 heartPick = true;
             }

@@ -158,7 +158,7 @@ public class SleepyMonster : MonoBehaviour
             case State.MOVE:
                 // A negative distanceMove patrols leftwards first, so the first target lies left
                 // of the start.
-                facingRight = distanceMove > 0f ? true : false;
+                facingRight = distanceMove > 0f;
 
                 desStart = transform.position;
                 // The patrol endpoints are fixed from the position at wake-up time, not from where
@@ -195,7 +195,7 @@ public class SleepyMonster : MonoBehaviour
         {
             Flip();
         }
-        transform.Translate(Vector2.right * Time.deltaTime * speed * (float)(facingRight ? 1 : -1));
+        transform.Translate(Vector2.right * Time.deltaTime * speed * (facingRight ? 1 : -1));
     }
 
     private void OnDead()

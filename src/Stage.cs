@@ -76,7 +76,7 @@ public class Stage : MonoBehaviour
     void Start()
     {
         // A stage without a condition shows the combined heart from the start.
-        happinessHeart.SetActive(!condition ? true : false);
+        happinessHeart.SetActive(!condition);
 
         // Requires exactly tagged FireBoy and WaterGirl objects in the scene at Start, or these
         // lookups throw.
