@@ -42,9 +42,9 @@ public class GameEndingCutSceneController : MonoBehaviour
         // asset is played.
         for (int i = 0; i < timelineAssetMobile.outputTrackCount; i++)
         {
-            var tracks = timelineAssetMobile.GetOutputTrack(i).GetClips();
-            if(tracks.ToList().Count > 0)
-                _clips.Add(tracks.ToList()[0]);
+            var trackClips = timelineAssetMobile.GetOutputTrack(i).GetClips();
+            if(trackClips.ToList().Count > 0)
+                _clips.Add(trackClips.ToList()[0]);
         }
 
         direct.playableAsset = CameraController.IsIpadScreeen() ? timeLineAssetIpad : timelineAssetMobile;

@@ -129,14 +129,14 @@ public class GameManagement : MonoBehaviour
             // Logs the exit, then resets a paused time scale, because a time scale of 0 would
             // carry into the loaded menu scene.
             GoogleAnalyticsV4.instance.LogEvent("Game Balance_Stage", (currentLevel + 1).ToString(), "Exit", 0);
-            Firebase.Analytics.Parameter[] LevelEquip = {
+            Firebase.Analytics.Parameter[] endGameParameters = {
                         new Firebase.Analytics.Parameter("Name_stages", (currentLevel + 1).ToString()),
                         new Firebase.Analytics.Parameter("Status_stages", "Exit"),
                         new Firebase.Analytics.Parameter("Live_stages", userCondition == true? (2 - heartCount).ToString() : "0"),
                         new Firebase.Analytics.Parameter("Time_stages", ((int)(Time.time - timePlay)).ToString()),
                         new Firebase.Analytics.Parameter("Dead_stages", deadCount.ToString())
                     };
-            Firebase.Analytics.FirebaseAnalytics.LogEvent("End_game", LevelEquip);
+            Firebase.Analytics.FirebaseAnalytics.LogEvent("End_game", endGameParameters);
             if (Time.timeScale == 0)
             {
                 Time.timeScale = 1;
@@ -221,9 +221,9 @@ public class GameManagement : MonoBehaviour
             {
                 continue;
             }
-            Color color2 = spriteRenderer[i].color;
-            color2.a = alpha;
-            spriteRenderer[i].color = color2;
+            Color spriteColor = spriteRenderer[i].color;
+            spriteColor.a = alpha;
+            spriteRenderer[i].color = spriteColor;
             spriteRenderer[i].sortingLayerName = sortingLayerName;
         }
     }
@@ -271,14 +271,14 @@ public class GameManagement : MonoBehaviour
     public void NextLevel()
     {
         Firebase.Analytics.FirebaseAnalytics.LogEvent("Victory", "Level", (currentLevel + 1).ToString());
-        Firebase.Analytics.Parameter[] LevelEquip = {
+        Firebase.Analytics.Parameter[] endGameParameters = {
                         new Firebase.Analytics.Parameter("Name_stages", (currentLevel + 1).ToString()),
                         new Firebase.Analytics.Parameter("Status_stages", "Victory"),
                         new Firebase.Analytics.Parameter("Live_stages", userCondition == true? (2 - heartCount).ToString() : "0"),
                         new Firebase.Analytics.Parameter("Time_stages", ((int)(Time.time - timePlay)).ToString()),
                         new Firebase.Analytics.Parameter("Dead_stages", deadCount.ToString())
                     };
-        Firebase.Analytics.FirebaseAnalytics.LogEvent("End_game", LevelEquip);
+        Firebase.Analytics.FirebaseAnalytics.LogEvent("End_game", endGameParameters);
         int unlockLevel = DataManagement.instance.UnlockLevel;
         Firebase.Analytics.FirebaseAnalytics.SetUserProperty("current_level", (unlockLevel + 1).ToString());
         
@@ -637,14 +637,14 @@ public class GameManagement : MonoBehaviour
     private void ReplayLevel()
     {
         Firebase.Analytics.FirebaseAnalytics.LogEvent("GameOver", "Level", (currentLevel + 1).ToString());
-        Firebase.Analytics.Parameter[] LevelEquip = {
+        Firebase.Analytics.Parameter[] endGameParameters = {
                         new Firebase.Analytics.Parameter("Name_stages", (currentLevel + 1).ToString()),
                         new Firebase.Analytics.Parameter("Status_stages", "Exit"),
                         new Firebase.Analytics.Parameter("Live_stages", userCondition == true? (2 - heartCount).ToString() : "0"),
                         new Firebase.Analytics.Parameter("Time_stages", ((int)(Time.time - timePlay)).ToString()),
                         new Firebase.Analytics.Parameter("Dead_stages", deadCount.ToString())
                     };
-        Firebase.Analytics.FirebaseAnalytics.LogEvent("End_game", LevelEquip);
+        Firebase.Analytics.FirebaseAnalytics.LogEvent("End_game", endGameParameters);
 
         if (DataManagement.instance.NoAds == 1)
         {
